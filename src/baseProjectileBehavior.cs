@@ -23,6 +23,8 @@ public partial class baseProjectileBehavior : NetworkBehaviour
     [Header("Distancia maxima")]
     public float maxRange;
     private float traveledDistance;
+    //Posicao do projectil no frame anterior
+    private Vector3 oldPosition;
     //Guarda informaçao de que jogador disparou o projectil
     private int shooterID;
 

@@ -9,6 +9,8 @@ public partial class generateSky : MonoBehaviour
     private MeshFilter filter;
     //Cerate direntes maps para interpolacao e visisaun dos dois ultimo mapas
     private float[,] highMap, lastMap;
+    //Vertices da mesh do ceu
+    private List<Vector3> vertex;
 
     [Header("Tamanho do plano do ceu")]
     [Tooltip("Tem de ser quadrado (valor tem de ser impar)")]
