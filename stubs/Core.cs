@@ -193,6 +193,7 @@ namespace UnityEngine
             Time.time = 0;
             Input.Reset();
             Cursor.lockState = CursorLockMode.None;
+            Cursor.visible = true;
             Networking.NetworkServer.active = Networking.NetworkClient.active = false;
             Networking.NetworkManager.singleton = null;
             Application.quitRequested = false;

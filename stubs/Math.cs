@@ -94,7 +94,7 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random generator = new System.Random();
-        public static float Range(float min, float max) { return min + (float)generator.NextDouble() * (max - min); }
+        public static float Range(float min, float max) { return Mathf.Lerp(min, max, generator.Next((1 << 24) + 1) / (float)(1 << 24)); }
         public static int Range(int min, int max) { return generator.Next(min, max); }
     }
 

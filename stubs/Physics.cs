@@ -22,7 +22,8 @@ namespace UnityEngine
 
     public static class Physics
     {
-        // The nearest sphere on the ray; triggers, and a sphere that holds the origin, are not hit.
+        // The nearest sphere on the ray. As with the engine's "queries hit triggers" setting off, triggers
+        // are not hit; nor is a sphere that holds the origin.
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = new RaycastHit { distance = maxDistance };
