@@ -262,13 +262,14 @@ namespace UnityEngine
         // On a host, a hooked SyncVar that changed has its hook called with the new value.
         static void Hooks()
         {
+            bool host = Networking.NetworkServer.active && Networking.NetworkClient.active;
             foreach (var b in Object.FindObjectsOfType<Networking.NetworkBehaviour>())
                 foreach (var f in b.GetType().GetFields(Fields))
                 {
                     var hook = f.GetCustomAttribute<Networking.SyncVarAttribute>()?.hook;
                     if (hook == null) continue;
-                    bool host = Networking.NetworkServer.active && Networking.NetworkClient.active;
-                    if (synced.TryGetValue((b, f), out var old) && !Equals(old, f.GetValue(b)) && host) Send(b, hook, f.GetValue(b));
+                    var value = f.GetValue(b);
+                    if (host && synced.TryGetValue((b, f), out var old) && !Equals(old, value)) Send(b, hook, value);
                     synced[(b, f)] = f.GetValue(b);
                 }
         }
