@@ -24,6 +24,8 @@ public class gameStateManager : NetworkBehaviour
         startRound = true;
         roundReady = false;
         roundEnded = false;
+        //a pausa antes da ronda 2 tambem dura timeTONextRound segundos
+        timer = timeTONextRound;
        
     }
 

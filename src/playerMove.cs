@@ -101,7 +101,7 @@ public class playerMove : MonoBehaviour
             timeInAir += Time.deltaTime;
             //termina o loop quando o player esta no chao durante mais do que um frame, ou quando esta a bater numa parede superior ou a subir pelas arvores. (nem sei ainda);
             yield return null;
-        } while (!charController.isGrounded && charController.collisionFlags != CollisionFlags.Above);
+        } while (!charController.isGrounded && (charController.collisionFlags & CollisionFlags.Above) == 0);
         //revert back to inicial values;
         charController.slopeLimit = 45;
         isJumping = false;

@@ -220,8 +220,10 @@ namespace UnityEngine
             Wake(scene);
             var steps = routines.ToList();
             var behaviours = scene.SelectMany(g => g.components).OfType<Behaviour>().ToList();
+            // A scene object with a network identity starts once the network is up, as UNet spawns it then.
+            bool online = Networking.NetworkServer.active || Networking.NetworkClient.active;
             foreach (var b in behaviours)
-                if (b.enabled && b.gameObject.activeInHierarchy && started.Add(b)) Send(b, "Start");
+                if (b.enabled && b.gameObject.activeInHierarchy && (online || !(b is Networking.NetworkBehaviour)) && started.Add(b)) Send(b, "Start");
             foreach (var b in behaviours)
                 if (b.enabled && b.gameObject.activeInHierarchy && started.Contains(b)) Send(b, "Update");
             foreach (var r in steps)

@@ -257,6 +257,8 @@ public class GameTests
     public void BulletFliesSpinningAlongItsForwardUntilMaxRange()
     {
         scene.bulletPrefab.GetComponent<baseProjectileBehavior>().maxRange = 2;
+        Frames(1);
+        scene.menu.onStartServerClick();
         var bullet = Object.Instantiate(scene.bulletPrefab, new Vector3(0, 1, 0), Quaternion.Euler(0, 90, 0));
         Frames(6);
         Near(new Vector3(1, 1, 0), bullet.transform.position);
