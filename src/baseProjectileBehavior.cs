@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.Networking;
 
-public partial class baseProjectileBehavior : NetworkBehaviour
+public class baseProjectileBehavior : NetworkBehaviour
 {
     //Check se esta a correr no servidor
     private bool onServerBool;

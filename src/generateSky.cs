@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 
 [RequireComponent(typeof(MeshFilter))]
-public partial class generateSky : MonoBehaviour
+public class generateSky : MonoBehaviour
 {
     //Get comp Mesh Filter
     private MeshFilter filter;
