@@ -25,7 +25,6 @@ public class GUISystem : MonoBehaviour
         playerHpText.text = playerManager.getCurrentHP.ToString();
 
         //Raycast no objeto target da arma
-        raycastHit = new RaycastHit();
         // If the ray hits nothing, the target fields keep whatever values they last showed.
         if (Physics.Raycast(playerManager.GetCurrentGunBarrel().position, playerManager.GetCurrentGunBarrel().forward, out raycastHit, 100))
         {

@@ -75,7 +75,7 @@ public class generateSky : MonoBehaviour
         //Limpar mesh vertices
         vertex.Clear();
         //transfere os vertices do array para uma lista de vertices;
-        vertex = filter.mesh.vertices.OfType<Vector3>().ToList();
+        vertex = filter.mesh.vertices.ToList();
 
         //contador
         int k = 0;
@@ -165,8 +165,7 @@ public class generateSky : MonoBehaviour
     void Generate()
     {
         //Vertices da mesh geracao primeira frame com o mapa gerado no awake();
-        vertex = new List<Vector3>();
-        vertex = filter.mesh.vertices.OfType<Vector3>().ToList();
+        vertex = filter.mesh.vertices.ToList();
 
         int z = 0;
         for (int i = 0; i < gridSize; i++)
